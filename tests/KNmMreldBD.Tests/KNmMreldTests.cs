@@ -27,10 +27,16 @@ public class KNmMreldTests : IDisposable
         host.Close();
     }
 
-    KNmMreld Connect()
+    KNmMreld Open()
     {
         KNmMreld mreld = new KNmMreld();
         mreld.Set_Appserver("localhost", port.ToString());
+        return mreld;
+    }
+
+    KNmMreld Connect()
+    {
+        KNmMreld mreld = Open();
         Assert.Equal(0, mreld.ProgramLogin(new object[] { "ana", "clave" }, out data, out error));
         return mreld;
     }
@@ -40,8 +46,7 @@ public class KNmMreldTests : IDisposable
     {
         Connect();
         Assert.Equal(new object[] { "ana" }, data);
-        KNmMreld mreld = new KNmMreld();
-        mreld.Set_Appserver("localhost", port.ToString());
+        KNmMreld mreld = Open();
         Assert.Equal(1, mreld.ProgramLogin(new object[] { "ana", "" }, out data, out error));
         Assert.Equal("Usuario y clave son obligatorios", error);
     }
@@ -121,8 +126,7 @@ public class KNmMreldTests : IDisposable
     [Fact]
     public void ServerFaultArrivesAsCOMException()
     {
-        KNmMreld mreld = new KNmMreld();
-        mreld.Set_Appserver("localhost", port.ToString());
+        KNmMreld mreld = Open();
         COMException e = Assert.Throws<COMException>(() => mreld.Generic(new object[] { "x" }, out data));
         Assert.Equal("No ha ingresado: llame primero a ProgramLogin", e.Message);
     }
