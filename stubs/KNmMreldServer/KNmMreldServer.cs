@@ -27,7 +27,7 @@ namespace KNmMreldServer
         public static ServiceHost Start(int port)
         {
             ServiceHost host = new ServiceHost(typeof(KNmMreldServer));
-            host.AddServiceEndpoint(typeof(IKNmMreldWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IKNmMreldWCF");
+            host.AddServiceEndpoint(typeof(IKNmMreldWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/IKNmMreldWCF");
             host.Open();
             return host;
         }
