@@ -427,9 +427,7 @@ namespace KNmMreldBD
             try
             {
                 object[] par1 = (object[])pDataIN;
-                int results = com.GenerarRMT(par1);
-
-                return results;
+                return com.GenerarRMT(par1);
             }
             catch (FaultException fault)
             {
